@@ -212,6 +212,8 @@ public class CloudManager : MonoBehaviour {
     {
         if (_status == SavedGameRequestStatus.Success)
         {
+            gameData = GameData.FromBytes(_data);
+            GameManager.instance.LoadData(stringToObject(gameData.Data));
         }
         else
         {

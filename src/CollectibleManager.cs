@@ -34,8 +34,9 @@ public class CollectibleManager : MonoBehaviour
     {
         cllcInScene = new List<GameObject>();
 
-        // All three rarity names refer to one List instance, created by this single assignment.
-        collectibles_NORMAL = collectibles_RARE = collectibles_LEGEND = new List<Collectible>();
+        collectibles_NORMAL = new List<Collectible>();
+        collectibles_RARE = new List<Collectible>();
+        collectibles_LEGEND = new List<Collectible>();
 
         collectibleSize = prefabs.Length;
         collectibles = new Collectible[collectibleSize];

@@ -17,6 +17,7 @@ public class GameManager : MonoBehaviour {
     public ColorManager clrm;
     public EndingTrunkSizer trunkSizer;
     public Purchaser purchase;
+    public Chaser chaser;
 
     //Basic
     [SerializeField]
@@ -907,6 +908,8 @@ public class GameManager : MonoBehaviour {
 
     public void FailGrow(bool isChaseSuccess)
     {
+        chaser.Reset(isChaseSuccess);
+        WarningChaser.instance.HideWarning();
         em.ClearEnergy();
         blockPanel.SetActive(true);
         Bud.instance.GameOverAni(true);
@@ -948,7 +951,7 @@ public class GameManager : MonoBehaviour {
 
         ShowCurrentGem(thisTryGemIncome);
 
-        camTargetFocus.SizeChange(isGameover: true, targetY: camDefaultSize);
+        camTargetFocus.SizeChange(true, camDefaultSize);
         purchase.RefreshNoAd();
         UIManager.instance.DoEndGameEvent(isBeatBest);
         // The combo is reported to the leaderboard only when this try matched the all-time best
@@ -1008,7 +1011,7 @@ public class GameManager : MonoBehaviour {
             clrm = FindObjectOfType<ColorManager>();
         }
         gameMainColor = clrm.GetMainColor(selectTrunkSkin);
-        camTargetFocus.SizeChange(isGameover: false, targetY: camDefaultSize);
+        camTargetFocus.SizeChange(false, camDefaultSize);
 
 
         target.position = Vector3.zero;
@@ -1166,6 +1169,8 @@ public class GameManager : MonoBehaviour {
             }
         }
         UIManager.instance.comboGO.SetActive(false);
+        chaser.StartChase();
+        WarningChaser.instance.ShowWarning();
         AudioManager.instance.PlayRuntime();
         AudioManager.instance.RefreshHitSounds(selectTrunkSkin);
 

@@ -881,7 +881,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 		return "offline";
 	}
 
-	private string GetProductID(SkinType sT, int idx)
+	public string GetProductID(SkinType sT, int idx)
 	{
 		string pdID = null;
 		switch (sT)
