@@ -151,6 +151,7 @@ public static class GameScene
 		ui.rtTextToggle = Tgl("CapturePanel/RuntimeTextToggle", false, ui.OnRuntimeTextToggle);
 		gm.menuPanel = UI("MenuPanel");
 		ui.pausePanel = UI("PausePanel");
+		Txt("PausePanel/Text").text = "Paused";
 		Btn("PausePanel/ResumeButton", ui.Resume);
 		Btn("PausePanel/HomeButton", gm.ToMainMenu);
 		ui.resumePanel = UI("ResumePanel");
@@ -160,6 +161,7 @@ public static class GameScene
 		resumeAnim.updateMode = AnimatorUpdateMode.UnscaledTime;
 		resumeAnim.behaviours.Add(new OnEndAnimCaller());
 		ui.resumePanel.AddComponent<ResumPanel>();
+		Txt("ResumePanel/Text").text = "Ready";
 		ui.confetti = confetti;
 		ui.getGemPanel = UI("GetGemPanel");
 		ui.getGemText = Txt("GetGemPanel/Text");

@@ -56,6 +56,9 @@ public static class Program
 			if (!before.TryGetValue(t.Key, out old) || old != t.Value)
 				Console.WriteLine("  " + t.Key + ": " + t.Value);
 		}
+		foreach (string key in before.Keys)
+			if (!now.ContainsKey(key))
+				Console.WriteLine("  " + key + ": (gone)");
 		return now;
 	}
 
