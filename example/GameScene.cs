@@ -87,6 +87,8 @@ public static class GameScene
 		Node(managers.transform, "EventSystem").AddComponent<EventSystem>();
 
 		GameObject trunkRoot = Root("TrunkRoot", order);
+		// The world (bud, energies, chaser) updates before the GameManager, which checks taps against it.
+		GameObject world = Root("World", order);
 
 		// The canvas: UIManager on its root, panels below.
 		GameObject canvasGo = Root("Canvas", order);
@@ -263,7 +265,6 @@ public static class GameScene
 		tuto.SetActive(false);
 
 		// The world: bud with its marker, energies, chaser and effects.
-		GameObject world = Root("World", order);
 		GameObject budGo = Node(world.transform, "Bud");
 		budGo.AddComponent<Animator>();
 		Bud bud = budGo.AddComponent<Bud>();

@@ -1073,9 +1073,14 @@ namespace UnityEngine
 			toDestroy.Clear();
 		}
 
+		// Roots in the order they were made, each with its children depth first.
 		static void Send(string message)
 		{
-			foreach (GameObject go in objects.ToArray())
+			List<GameObject> all = new List<GameObject>();
+			foreach (GameObject root in objects.ToArray())
+				if (root.transform.parent == null)
+					Subtree(root, all);
+			foreach (GameObject go in all)
 			{
 				if (!go.inScene || !go.activeInHierarchy)
 					continue;
