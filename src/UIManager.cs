@@ -260,9 +260,6 @@ public class UIManager : MonoBehaviour {
 		if (GameManager.instance.gState != GameState.PAUSE || resumePanel.activeSelf)
 			return;
 		pausePanel.SetActive (false);
-		Animator anim = resumePanel.GetComponent<Animator> ();
-		if (anim != null)
-			anim.updateMode = AnimatorUpdateMode.UnscaledTime;
 		resumePanel.SetActive (true);
 	}
 
