@@ -199,6 +199,12 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			bool showDeleteSaveUI, Action<SelectUIStatus, ISavedGameMetadata> callback)
 		{
 			Debug.Log("Saved games: " + title);
+			// The "UI" answers on the next frame, as the player's pick would.
+			Host.Later(() => Select(showCreateSaveUI, callback));
+		}
+
+		void Select(bool showCreateSaveUI, Action<SelectUIStatus, ISavedGameMetadata> callback)
+		{
 			if (showCreateSaveUI)
 			{
 				// a new slot: the caller names it

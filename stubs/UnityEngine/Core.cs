@@ -818,6 +818,14 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
+		/// <summary>
+		/// For stand-ins whose answer comes later: runs at the start of the next frame.
+		/// </summary>
+		internal static void Later(Action action)
+		{
+			Scene.later.Add(action);
+		}
+
 		public static void ApplicationPause(bool paused)
 		{
 			Scene.Broadcast("OnApplicationPause", paused);
@@ -842,6 +850,7 @@ namespace UnityEngine
 			Scene.invokes.Clear();
 			Scene.coroutines.Clear();
 			Scene.pendingStart.Clear();
+			Scene.later.Clear();
 			Resources.Clear();
 			Input.EndFrame();
 			Time.timeScale = 1f;
@@ -867,6 +876,7 @@ namespace UnityEngine
 		internal static List<Invocation> invokes = new List<Invocation>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<Component> pendingStart = new List<Component>();
+		internal static List<Action> later = new List<Action>();
 		static int nextOrder;
 		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
@@ -1032,6 +1042,12 @@ namespace UnityEngine
 
 		internal static void RunFrame()
 		{
+			foreach (Action action in later.ToArray())
+			{
+				later.Remove(action);
+				action();
+			}
+
 			// Pending Starts, including those queued by other Starts.
 			while (pendingStart.Count > 0)
 			{
