@@ -155,7 +155,7 @@ public static class GameScene
 		ui.pausePanel = UI("PausePanel");
 		Txt("PausePanel/Text").text = "Paused";
 		Btn("PausePanel/ResumeButton", ui.Resume);
-		Btn("PausePanel/HomeButton", gm.ToMainMenu);
+		Btn("PausePanel/HomeButton", () => ui.TogglePanel(ui.pausePanel)).onClick.AddListener(gm.ToMainMenu);
 		ui.resumePanel = UI("ResumePanel");
 		Animator resumeAnim = ui.resumePanel.AddComponent<Animator>();
 		resumeAnim.stateName = "Resume";
