@@ -1621,13 +1621,13 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        // A list with one entry is padded to two. A new or empty list stays empty here.
+        // A list shorter than two, new or empty included, is padded to two.
         if (packageCollect == null || packageCollect.Count < 2)
         {
             if (packageCollect == null)
                 packageCollect = new List<bool>();
 
-            if (packageCollect.Count == 1)
+            while (packageCollect.Count < 2)
                 packageCollect.Add(false);
         }
 

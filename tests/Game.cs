@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -35,6 +36,9 @@ public sealed class Game : IDisposable
 			PlayerPrefs.SetInt("tuto2017feb", 1);
 		Debug.errorCount = 0;
 		NotificationManager.scheduled.Clear();
+		// Purchaser keeps its store in static fields: each game starts the store anew.
+		foreach (string f in new string[] { "m_StoreController", "m_StoreExtensionProvider" })
+			typeof(Purchaser).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		GameScene.Build();
 		Player.Step();
 	}
