@@ -36,6 +36,8 @@ public sealed class Game : IDisposable
 			PlayerPrefs.SetInt("tuto2017feb", 1);
 		Debug.errorCount = 0;
 		NotificationManager.scheduled.Clear();
+		GooglePlayGames.PlayGamesPlatform.Instance.achievements.Clear();
+		GooglePlayGames.PlayGamesPlatform.Instance.scores.Clear();
 		// Purchaser keeps its store in static fields: each game starts the store anew.
 		foreach (string f in new string[] { "m_StoreController", "m_StoreExtensionProvider" })
 			typeof(Purchaser).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

@@ -16,6 +16,9 @@ public class RunTests
 			Assert.Equal(GameState.START, g.gm.gState);
 			Assert.True(g.gm.mainPanel.activeInHierarchy);
 			Assert.False(g.gm.runtimePanel.activeInHierarchy);
+			// AdManager started the ad network and its rewarded video, interstitials and offerwall.
+			Supersonic ads = Supersonic.Agent;
+			Assert.True(ads.started && ads.rewardedVideoInitialised && ads.interstitialInitialised && ads.offerwallInitialised);
 			Assert.Equal(0, Debug.errorCount);
 		}
 	}
@@ -63,6 +66,7 @@ public class RunTests
 			Assert.Equal(2, g.gm.gem);
 			Assert.True(g.gm.cleanHitComboPanel.activeSelf);
 			Assert.Equal("X2!", g.gm.cleanHitComboText.text);
+			Assert.True(g.gm.cleanHitComboAnim.IsTriggered("Combo") && g.gm.gemAnim.IsTriggered("Gem"));
 			Assert.Equal(0, Debug.errorCount);
 		}
 	}
@@ -119,6 +123,7 @@ public class RunTests
 			Assert.Equal("New Best!", g.gm.bestScoreText.text);
 			Assert.True(g.gm.bestScorePanel.activeSelf);
 			Assert.Contains("\"bestScore\":2", File.ReadAllText(Path.Combine(g.dir, "playerInfo.dat")));
+			Assert.Equal(2, GooglePlayGames.PlayGamesPlatform.Instance.scores["leaderboard_score"][^1]);
 			Assert.Equal(0, Debug.errorCount);
 		}
 	}
@@ -328,6 +333,8 @@ public class RunTests
 			// 1 + 1 + 1 + 2
 			Assert.Equal(5, g.gm.gem);
 			Assert.Equal("X4!", g.gm.cleanHitComboText.text);
+			// The combo of three earned its achievement.
+			Assert.Equal(100.0, GooglePlayGames.PlayGamesPlatform.Instance.achievements["achievement_combo_0"]);
 			g.TapAtHit(false);
 			Assert.Equal(5, g.gm.gem);
 			Assert.False(g.gm.cleanHitComboPanel.activeSelf);

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -52,11 +51,11 @@ namespace GooglePlayGames
 	{
 		static PlayGamesPlatform instance;
 
-		// what was reported, for tests: achievement id -> progress, board -> scores in order
+		ISavedGameClient savedGame = new SavedGameClient();
+
+		// what was reported: achievement id -> progress, board -> scores in order
 		public Dictionary<string, double> achievements = new Dictionary<string, double>();
 		public Dictionary<string, List<long>> scores = new Dictionary<string, List<long>>();
-
-		ISavedGameClient savedGame = new SavedGameClient();
 
 		public static PlayGamesPlatform Instance
 		{
@@ -90,13 +89,9 @@ namespace GooglePlayGames
 
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{
-			List<long> list;
-			if (!scores.TryGetValue(board, out list))
-			{
-				list = new List<long>();
-				scores[board] = list;
-			}
-			list.Add(score);
+			if (!scores.ContainsKey(board))
+				scores[board] = new List<long>();
+			scores[board].Add(score);
 			Debug.Log("Leaderboard " + board + ": " + score);
 			if (callback != null) callback(true);
 		}
@@ -120,38 +115,26 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	{
 		bool IsOpen { get; }
 		string Filename { get; }
-		string Description { get; }
-		TimeSpan TotalTimePlayed { get; }
 	}
 
+	// Nothing reads a slot's description or played time back, so an update carries none.
 	public class SavedGameMetadataUpdate
 	{
-		public TimeSpan? UpdatedPlayedTime { get; private set; }
-		public string UpdatedDescription { get; private set; }
-
 		public class Builder
 		{
-			TimeSpan? playedTime;
-			string description;
-
 			public Builder WithUpdatedPlayedTime(TimeSpan time)
 			{
-				playedTime = time;
 				return this;
 			}
 
 			public Builder WithUpdatedDescription(string text)
 			{
-				description = text;
 				return this;
 			}
 
 			public SavedGameMetadataUpdate Build()
 			{
-				SavedGameMetadataUpdate u = new SavedGameMetadataUpdate();
-				u.UpdatedPlayedTime = playedTime;
-				u.UpdatedDescription = description;
-				return u;
+				return new SavedGameMetadataUpdate();
 			}
 		}
 	}
@@ -171,8 +154,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	{
 		public bool IsOpen { get; set; }
 		public string Filename { get; set; }
-		public string Description { get; set; }
-		public TimeSpan TotalTimePlayed { get; set; }
 	}
 
 	// each save is one file under persistentDataPath/savedgames
@@ -252,19 +233,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 			Directory.CreateDirectory(Folder);
 			File.WriteAllBytes(Path.Combine(Folder, metadata.Filename), updatedBinaryData);
 			// committing closes the slot
-			SavedGameMetadata saved = new SavedGameMetadata
-			{
-				Filename = metadata.Filename,
-				Description = metadata.Description,
-				TotalTimePlayed = metadata.TotalTimePlayed
-			};
-			if (updateForMetadata != null)
-			{
-				if (updateForMetadata.UpdatedDescription != null)
-					saved.Description = updateForMetadata.UpdatedDescription;
-				if (updateForMetadata.UpdatedPlayedTime.HasValue)
-					saved.TotalTimePlayed = updateForMetadata.UpdatedPlayedTime.Value;
-			}
+			SavedGameMetadata saved = new SavedGameMetadata { Filename = metadata.Filename };
 			Debug.Log("Saved game written: " + saved.Filename + " (" + updatedBinaryData.Length + " bytes)");
 			callback(SavedGameRequestStatus.Success, saved);
 		}

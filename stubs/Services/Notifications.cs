@@ -1,17 +1,15 @@
 // Simple Android Notifications (local notifications on the device), plain stand-in: logs what is scheduled.
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
 namespace Assets.SimpleAndroidNotifications
 {
-	public enum NotificationIcon { Bell, Clock, Star }
+	public enum NotificationIcon { Bell }
 
 	public static class NotificationManager
 	{
-		// NotificationParams lives in the game's own files (src/), which this library cannot see,
-		// so the scheduled notifications are kept as objects and read by their field names.
+		// NotificationParams is in src/, out of sight here: kept as objects, read by field name.
 		public static List<object> scheduled = new List<object>();
 
 		public static void SendCustom(object p)

@@ -5,11 +5,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { NonConsumable }
 
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum PurchaseProcessingResult { Complete }
 
-	public enum InitializationFailureReason { PurchasingUnavailable }
+	// no value: initialising never fails here
+	public enum InitializationFailureReason { }
 
 	public enum PurchaseFailureReason { PaymentDeclined, ProductUnavailable }
 
@@ -27,7 +28,6 @@ namespace UnityEngine.Purchasing
 	public interface IStoreListener
 	{
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
 	}
@@ -49,7 +49,7 @@ namespace UnityEngine.Purchasing
 	}
 
 	// store-specific ids of one product: { id, storeName }
-	public class IDs : IEnumerable<KeyValuePair<string, string>>
+	public class IDs : IEnumerable
 	{
 		Dictionary<string, string> byStore = new Dictionary<string, string>();
 
@@ -58,14 +58,9 @@ namespace UnityEngine.Purchasing
 			byStore[store] = id;
 		}
 
-		public IEnumerator<KeyValuePair<string, string>> GetEnumerator()
+		public IEnumerator GetEnumerator()
 		{
 			return byStore.GetEnumerator();
-		}
-
-		IEnumerator IEnumerable.GetEnumerator()
-		{
-			return GetEnumerator();
 		}
 	}
 
@@ -95,7 +90,7 @@ namespace UnityEngine.Purchasing
 			// the first definition of an id wins
 			foreach (ProductDefinition d in products)
 				if (d.id == id) return this;
-			products.Add(new ProductDefinition(id, type));
+			products.Add(new ProductDefinition(id));
 			return this;
 		}
 	}
@@ -103,12 +98,10 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public string id { get; private set; }
-		public ProductType type { get; private set; }
 
-		public ProductDefinition(string id, ProductType type)
+		public ProductDefinition(string id)
 		{
 			this.id = id;
-			this.type = type;
 		}
 	}
 

@@ -17,14 +17,8 @@ public class Supersonic
 		}
 	}
 
-	// what was called, for tests
-	public bool started;
-	public bool rewardedVideoInitialised;
-	public bool interstitialInitialised;
-	public bool offerwallInitialised;
-	public string appKey;
-	public string userId;
-
+	// what was called: start and the init calls
+	public bool started, rewardedVideoInitialised, interstitialInitialised, offerwallInitialised;
 	bool interstitialReady;
 
 	public void start()
@@ -35,25 +29,16 @@ public class Supersonic
 	public void initRewardedVideo(string appKey, string userId)
 	{
 		rewardedVideoInitialised = true;
-		Remember(appKey, userId);
 	}
 
 	public void initInterstitial(string appKey, string userId)
 	{
 		interstitialInitialised = true;
-		Remember(appKey, userId);
 	}
 
 	public void initOfferwall(string appKey, string userId)
 	{
 		offerwallInitialised = true;
-		Remember(appKey, userId);
-	}
-
-	void Remember(string key, string user)
-	{
-		appKey = key;
-		userId = user;
 	}
 
 	public void loadInterstitial()
@@ -85,15 +70,9 @@ public class Supersonic
 
 	public void showRewardedVideo()
 	{
-		showRewardedVideo("DefaultRewardedVideo");
-	}
-
-	public void showRewardedVideo(string placementName)
-	{
 		if (!isRewardedVideoAvailable()) return;
-		if (placementName == null) placementName = "DefaultRewardedVideo";
-		Debug.Log("Rewarded video shown: " + placementName);
-		SupersonicEvents.RaiseRewarded(placementName);
+		Debug.Log("Rewarded video shown: DefaultRewardedVideo");
+		SupersonicEvents.RaiseRewarded("DefaultRewardedVideo");
 	}
 }
 

@@ -1,19 +1,16 @@
 // Stands in for the Unity engine: cameras, animators, audio, particles, meshes and renderers,
 // headless (no rendering, physics, sound output or animation curves).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	[Flags]
-	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+	public enum DepthTextureMode { Depth = 1 }
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float aspect = 9f / 16f;
-		public DepthTextureMode depthTextureMode = DepthTextureMode.None;
+		public DepthTextureMode depthTextureMode;
 
 		// The active, enabled camera tagged MainCamera, else null.
 		public static Camera main {
@@ -36,7 +33,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+	public enum AnimatorUpdateMode { Normal, UnscaledTime }
 
 	public struct AnimatorStateInfo
 	{
@@ -84,17 +81,12 @@ namespace UnityEngine
 			return bools.TryGetValue(name, out value) && value;
 		}
 
+		// No transitions here: a trigger is only kept until reset.
 		public void SetTrigger(string name)
 		{
 			triggers.Add(name);
 		}
 
-		public void ResetTrigger(string name)
-		{
-			triggers.Remove(name);
-		}
-
-		// For the host and tests: a trigger set and not reset.
 		public bool IsTriggered(string name)
 		{
 			return triggers.Contains(name);
@@ -140,8 +132,6 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public AudioClip() { }
-
 		public AudioClip(string name)
 		{
 			this.name = name;
@@ -152,19 +142,13 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop;
 		[SerializeField] float m_Volume = 1f;
 
-		bool playing;
 		List<AudioClip> playedClips = new List<AudioClip>();
 
 		public float volume {
 			get { return m_Volume; }
 			set { m_Volume = Mathf.Clamp01(value); }
-		}
-
-		public bool isPlaying {
-			get { return playing; }
 		}
 
 		// Every clip played, in order (runtime only).
@@ -174,34 +158,21 @@ namespace UnityEngine
 
 		public void Play()
 		{
-			if (clip == null)
-				return;
-			playing = true;
-			playedClips.Add(clip);
+			if (clip != null)
+				playedClips.Add(clip);
 		}
 
 		public void Stop()
 		{
-			playing = false;
 		}
 
 		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (clip == null) {
 				Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
 				return;
 			}
 			playedClips.Add(clip);
-		}
-
-		void OnDisable()
-		{
-			playing = false;
 		}
 	}
 
@@ -211,8 +182,6 @@ namespace UnityEngine
 		public Color startColor = Color.white;
 		[SerializeField] Vector3 m_ShapeBox = Vector3.one;
 		[SerializeField] float m_ShapeRadius = 1f;
-
-		bool playing;
 
 		public struct ShapeModule
 		{
@@ -236,20 +205,6 @@ namespace UnityEngine
 
 		public ShapeModule shape {
 			get { return new ShapeModule(this); }
-		}
-
-		public bool isPlaying {
-			get { return playing; }
-		}
-
-		public void Play()
-		{
-			playing = true;
-		}
-
-		public void Stop()
-		{
-			playing = false;
 		}
 	}
 
@@ -311,19 +266,9 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Color color = Color.white;
-
-		public Material() { }
-
 		public Material(string name)
 		{
 			this.name = name;
-		}
-
-		public Material(Material source)
-		{
-			name = source.name;
-			color = source.color;
 		}
 	}
 
@@ -333,20 +278,8 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material sharedMaterial;
 
-		Material ownMaterial;
-
-		// Reading it copies sharedMaterial into this renderer's own material; setting it sets sharedMaterial.
+		// Only ever set: it sets sharedMaterial.
 		public Material material {
-			get {
-				if (sharedMaterial == null)
-					return null;
-				if (ownMaterial == null || !ReferenceEquals(sharedMaterial, ownMaterial)) {
-					ownMaterial = new Material(sharedMaterial);
-					ownMaterial.name = sharedMaterial.name + " (Instance)";
-					sharedMaterial = ownMaterial;
-				}
-				return ownMaterial;
-			}
 			set { sharedMaterial = value; }
 		}
 	}
@@ -358,13 +291,10 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public class Sprite : Object
 	{
-		public Sprite() { }
-
 		public Sprite(string name)
 		{
 			this.name = name;
@@ -376,22 +306,9 @@ namespace UnityEngine
 	{
 	}
 
-	// A contact the host passes to OnCollisionEnter.
+	// A contact passed to OnCollisionEnter.
 	public class Collision
 	{
 		public GameObject gameObject;
-		public Collider collider;
-
-		public Collision(Collider collider)
-		{
-			this.collider = collider;
-			gameObject = collider != null ? collider.gameObject : null;
-		}
-
-		public Collision(GameObject gameObject)
-		{
-			this.gameObject = gameObject;
-			collider = gameObject != null ? gameObject.GetComponent<Collider>() : null;
-		}
 	}
 }

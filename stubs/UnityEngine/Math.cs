@@ -12,40 +12,15 @@ namespace UnityEngine
 
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
-		public float sqrMagnitude { get { return x * x + y * y; } }
 		public float magnitude { get { return MathF.Sqrt(x * x + y * y); } }
-		public Vector2 normalized
-		{
-			get
-			{
-				float m = magnitude;
-				return m > 1e-5f ? new Vector2(x / m, y / m) : zero;
-			}
-		}
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
-		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-
-		// Approximate, like the engine: equal when the difference is tiny.
-		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
-		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-
-		public override bool Equals(object other) { return other is Vector2 && ((Vector2)other).x == x && ((Vector2)other).y == y; }
-		public override int GetHashCode() { return HashCode.Combine(x, y); }
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
-		}
 	}
 
 	[Serializable]
@@ -56,7 +31,6 @@ namespace UnityEngine
 		public float z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
@@ -78,29 +52,18 @@ namespace UnityEngine
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
 		// Approximate, like the engine: equal when the difference is tiny.
 		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-
-		// t is clamped to 0..1.
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
 
 		// Moves at most maxDistanceDelta toward target, never past it.
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
@@ -110,16 +73,6 @@ namespace UnityEngine
 			if (sqr == 0f || (maxDistanceDelta >= 0f && sqr <= maxDistanceDelta * maxDistanceDelta))
 				return target;
 			return current + to / MathF.Sqrt(sqr) * maxDistanceDelta;
-		}
-
-		// Unsigned angle in degrees between two directions.
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float denom = MathF.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (denom < 1e-15f)
-				return 0f;
-			float dot = Mathf.Clamp(Dot(from, to) / denom, -1f, 1f);
-			return MathF.Acos(dot) * Mathf.Rad2Deg;
 		}
 
 		public override bool Equals(object other)
@@ -189,7 +142,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Wrap360(ax * Mathf.Rad2Deg), Wrap360(ay * Mathf.Rad2Deg), Wrap360(az * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap360(float a)
@@ -253,15 +205,6 @@ namespace UnityEngine
 			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
-		// Straight blend along the shorter arc then normalised, t clamped to 0..1.
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			if (Dot(a, b) < 0f)
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-
 		static Quaternion Normalize(Quaternion q)
 		{
 			float m = MathF.Sqrt(Dot(q, q));
@@ -270,15 +213,13 @@ namespace UnityEngine
 			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
-		// The rotation whose forward is `forward` and whose up is as close to `upwards` as it can be.
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		// The rotation whose forward is `forward` and whose up is as close to world up as it can be.
+		public static Quaternion LookRotation(Vector3 forward)
 		{
 			Vector3 f = forward.normalized;
 			if (f.sqrMagnitude == 0f)
 				return identity;
-			Vector3 r = Vector3.Cross(upwards, f).normalized;
+			Vector3 r = Vector3.Cross(Vector3.up, f).normalized;
 			if (r.sqrMagnitude == 0f)
 			{
 				// Up is parallel to forward: pick any side axis.
@@ -338,10 +279,6 @@ namespace UnityEngine
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
 
-		// Equal when the rotations are (nearly) the same.
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - 1e-6f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		public override bool Equals(object other)
 		{
 			if (!(other is Quaternion)) return false;
@@ -357,15 +294,12 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = MathF.PI;
 		public const float Deg2Rad = MathF.PI / 180f;
 		public const float Rad2Deg = 180f / MathF.PI;
-		public const float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) { return MathF.Abs(f); }
 		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 
@@ -386,12 +320,6 @@ namespace UnityEngine
 		// t is clamped to 0..1.
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
-		// Like Lerp but goes the short way round 360 degrees.
-		public static float LerpAngle(float a, float b, float t)
-		{
-			return a + DeltaAngle(a, b) * Clamp01(t);
-		}
-
 		public static float MoveTowards(float current, float target, float maxDelta)
 		{
 			if (MathF.Abs(target - current) <= maxDelta)
@@ -405,13 +333,6 @@ namespace UnityEngine
 			return Clamp(t - MathF.Floor(t / length) * length, 0f, length);
 		}
 
-		// Goes 0..length and back again.
-		public static float PingPong(float t, float length)
-		{
-			t = Repeat(t, length * 2f);
-			return length - MathF.Abs(t - length);
-		}
-
 		// Shortest signed difference between two angles, in -180..180.
 		public static float DeltaAngle(float current, float target)
 		{
@@ -423,19 +344,11 @@ namespace UnityEngine
 		public static float Sin(float f) { return MathF.Sin(f); }
 		public static float Cos(float f) { return MathF.Cos(f); }
 		public static float Atan2(float y, float x) { return MathF.Atan2(y, x); }
-		public static float Sqrt(float f) { return MathF.Sqrt(f); }
 		// 1 for zero and positive values, -1 for negative ones.
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-		public static float Floor(float f) { return MathF.Floor(f); }
 		public static int CeilToInt(float f) { return (int)MathF.Ceiling(f); }
-		public static int FloorToInt(float f) { return (int)MathF.Floor(f); }
 		// Halves go to the even number, like the engine.
 		public static int RoundToInt(float f) { return (int)MathF.Round(f); }
-
-		public static bool Approximately(float a, float b)
-		{
-			return MathF.Abs(b - a) < Max(1e-6f * Max(MathF.Abs(a), MathF.Abs(b)), Epsilon * 8f);
-		}
 	}
 
 	[Serializable]
@@ -452,74 +365,16 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
 		public static Color operator *(Color c, float f) { return new Color(c.r * f, c.g * f, c.b * f, c.a * f); }
-		public static Color operator *(float f, Color c) { return c * f; }
-		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
-		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
-
-		// Approximate, like the engine.
-		public static bool operator ==(Color x, Color y)
-		{
-			Color d = x - y;
-			return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 1e-10f;
-		}
-		public static bool operator !=(Color x, Color y) { return !(x == y); }
 
 		// t is clamped to 0..1.
 		public static Color Lerp(Color x, Color y, float t)
 		{
 			t = Mathf.Clamp01(t);
 			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-		}
-
-		// Hue, saturation and value all in 0..1; hue wraps round. Alpha is 1.
-		public static Color HSVToRGB(float H, float S, float V)
-		{
-			float h = Mathf.Repeat(H, 1f) * 6f;
-			int sector = (int)MathF.Floor(h);
-			float f = h - sector;
-			float p = V * (1f - S);
-			float q = V * (1f - S * f);
-			float t = V * (1f - S * (1f - f));
-			switch (sector % 6)
-			{
-				case 0: return new Color(V, t, p);
-				case 1: return new Color(q, V, p);
-				case 2: return new Color(p, V, t);
-				case 3: return new Color(p, q, V);
-				case 4: return new Color(t, p, V);
-				default: return new Color(V, p, q);
-			}
-		}
-
-		// Hue in 0..1 (0 for greys), saturation and value in 0..1 for colours in 0..1.
-		public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
-		{
-			float max = MathF.Max(rgb.r, MathF.Max(rgb.g, rgb.b));
-			float min = MathF.Min(rgb.r, MathF.Min(rgb.g, rgb.b));
-			float delta = max - min;
-			V = max;
-			S = max > 0f ? delta / max : 0f;
-			if (delta <= 0f)
-			{
-				H = 0f;
-				return;
-			}
-			float h;
-			if (max == rgb.r) h = (rgb.g - rgb.b) / delta;
-			else if (max == rgb.g) h = 2f + (rgb.b - rgb.r) / delta;
-			else h = 4f + (rgb.r - rgb.g) / delta;
-			h /= 6f;
-			if (h < 0f) h += 1f;
-			H = h;
 		}
 
 		public override bool Equals(object other)
@@ -535,18 +390,10 @@ namespace UnityEngine
 		}
 	}
 
-	[Serializable]
+	// Nothing reads a rect back (GUI.Label ignores it).
 	public struct Rect
 	{
-		public float x;
-		public float y;
-		public float width;
-		public float height;
-
-		public Rect(float x, float y, float width, float height)
-		{
-			this.x = x; this.y = y; this.width = width; this.height = height;
-		}
+		public Rect(float x, float y, float width, float height) { }
 	}
 
 	// One seeded generator behind all the engine's random calls, so InitState makes runs repeatable.
@@ -582,24 +429,6 @@ namespace UnityEngine
 				float t2 = 2f * MathF.PI * u2, t3 = 2f * MathF.PI * u3;
 				return new Quaternion(a * MathF.Sin(t2), a * MathF.Cos(t2), b * MathF.Sin(t3), b * MathF.Cos(t3));
 			}
-		}
-
-		// A point on the sphere of radius 1, drawn evenly.
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float z = (float)rng.NextDouble() * 2f - 1f;
-				float phi = (float)rng.NextDouble() * 2f * MathF.PI;
-				float r = MathF.Sqrt(MathF.Max(0f, 1f - z * z));
-				return new Vector3(r * MathF.Cos(phi), r * MathF.Sin(phi), z);
-			}
-		}
-
-		// A point inside the ball of radius 1, drawn evenly.
-		public static Vector3 insideUnitSphere
-		{
-			get { return onUnitSphere * MathF.Cbrt((float)rng.NextDouble()); }
 		}
 	}
 }

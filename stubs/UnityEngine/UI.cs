@@ -19,16 +19,6 @@ namespace UnityEngine.Events
 			listeners.Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
 		public void Invoke()
 		{
 			// A copy, so a listener may add or remove listeners.
@@ -47,16 +37,6 @@ namespace UnityEngine.Events
 			listeners.Add(call);
 		}
 
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> call in listeners.ToArray())
@@ -69,7 +49,6 @@ namespace UnityEngine
 {
 	public class CanvasGroup : Behaviour
 	{
-		public float alpha = 1f;
 		public bool interactable = true;
 		public bool blocksRaycasts = true;
 	}
@@ -87,18 +66,11 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		public string text = "";
-		public int fontSize = 14;
 	}
 
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		[SerializeField] float m_FillAmount = 1f;
-
-		public float fillAmount {
-			get { return m_FillAmount; }
-			set { m_FillAmount = Mathf.Clamp01(value); }
-		}
 	}
 
 	public class Selectable : Behaviour
@@ -116,7 +88,6 @@ namespace UnityEngine.UI
 
 		public ButtonClickedEvent onClick {
 			get { return m_OnClick; }
-			set { m_OnClick = value; }
 		}
 	}
 
@@ -130,7 +101,6 @@ namespace UnityEngine.UI
 
 		public ToggleEvent onValueChanged {
 			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
 		}
 
 		// A new value is stored and sent to onValueChanged; the same value does nothing.
@@ -150,7 +120,6 @@ namespace UnityEngine.EventSystems
 {
 	public struct RaycastResult
 	{
-		public GameObject gameObject;
 	}
 
 	public class PointerEventData
