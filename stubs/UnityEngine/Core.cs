@@ -11,9 +11,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SerializeField : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HideInInspector : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
@@ -127,20 +124,12 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
 			tr = new Transform();
 			Attach(tr);
 			Scene.Register(this);
-		}
-
-		public GameObject(string name, params Type[] types) : this(name)
-		{
-			foreach (Type t in types)
-				AddComponent(t);
 		}
 
 		public Transform transform { get { return tr; } }
@@ -330,8 +319,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return on && go != null && go.activeInHierarchy; } }
-
 		internal override bool isEnabled { get { return on; } }
 	}
 
@@ -339,12 +326,7 @@ namespace UnityEngine
 	{
 		public void Invoke(string methodName, float time)
 		{
-			Scene.invokes.Add(new Scene.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = -1f });
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Scene.invokes.Add(new Scene.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
+			Scene.invokes.Add(new Scene.Invocation { owner = this, method = methodName, due = Time.time + time });
 		}
 
 		public void CancelInvoke()
@@ -360,11 +342,6 @@ namespace UnityEngine
 		public bool IsInvoking(string methodName)
 		{
 			return Scene.invokes.Exists(i => i.owner == (object)this && i.method == methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Scene.invokes.Exists(i => i.owner == (object)this);
 		}
 
 		/// <summary>
@@ -416,16 +393,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal float seconds;
-
-		public WaitForSecondsRealtime(float seconds)
-		{
-			this.seconds = seconds;
-		}
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -461,8 +428,6 @@ namespace UnityEngine
 					return ((Coroutine)wait).done;
 				if (wait is WaitForSeconds)
 					return Time.time >= resumeTime;
-				if (wait is WaitForSecondsRealtime)
-					return Time.unscaledTime >= resumeTime;
 				return Time.frameCount >= resumeFrame;
 			}
 		}
@@ -504,8 +469,6 @@ namespace UnityEngine
 				wait = cur;
 				if (cur is WaitForSeconds)
 					resumeTime = Time.time + ((WaitForSeconds)cur).seconds;
-				else if (cur is WaitForSecondsRealtime)
-					resumeTime = Time.unscaledTime + ((WaitForSecondsRealtime)cur).seconds;
 				resumeFrame = Time.frameCount + 1;
 				return;
 			}
@@ -530,14 +493,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public Transform root { get { return parentTr == null ? this : parentTr.root; } }
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		public Vector3 position
 		{
 			get { return parentTr == null ? m_localPosition : parentTr.TransformPoint(m_localPosition); }
@@ -548,18 +503,6 @@ namespace UnityEngine
 		{
 			get { return parentTr == null ? m_localRotation : parentTr.rotation * m_localRotation; }
 			set { m_localRotation = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * value; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return m_localRotation.eulerAngles; }
-			set { m_localRotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 lossyScale
@@ -592,16 +535,6 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulers)
 		{
 			m_localRotation = m_localRotation * Quaternion.Euler(eulers);
-		}
-
-		public void Rotate(float x, float y, float z)
-		{
-			Rotate(new Vector3(x, y, z));
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			rotation = Quaternion.LookRotation(worldPosition - position);
 		}
 
 		public void SetParent(Transform p)
@@ -718,7 +651,6 @@ namespace UnityEngine
 	{
 		public Vector2 position;
 		public TouchPhase phase;
-		public int fingerId;
 	}
 
 	/// <summary>
@@ -733,11 +665,6 @@ namespace UnityEngine
 
 		public static int touchCount { get { return frameTouches.Count; } }
 		public static Touch[] touches { get { return frameTouches.ToArray(); } }
-
-		public static Touch GetTouch(int index)
-		{
-			return frameTouches[index];
-		}
 
 		public static bool GetKeyDown(KeyCode key)
 		{
@@ -770,11 +697,6 @@ namespace UnityEngine
 		{
 			Object o;
 			return assets.TryGetValue(path, out o) ? o : null;
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path) as T;
 		}
 
 		/// <summary>
@@ -868,7 +790,6 @@ namespace UnityEngine
 			internal MonoBehaviour owner;
 			internal string method;
 			internal float due;
-			internal float repeat;
 		}
 
 		internal static List<GameObject> objects = new List<GameObject>();
@@ -1119,11 +1040,6 @@ namespace UnityEngine
 				invokes.Remove(next);
 				if (next.owner.destroyed)
 					continue;
-				if (next.repeat > 0f)
-				{
-					next.due += next.repeat;
-					invokes.Add(next);
-				}
 				if (!Call(next.owner, next.method))
 					Debug.LogError("Trying to Invoke method: " + next.owner.GetType().Name + "." + next.method + " couldn't be called.");
 			}
