@@ -319,6 +319,7 @@ public static class GameScene
 		grow.leavesPrefab[0].tag = "Leaves";
 		grow.decoPrefab = new GameObject[TrunkSkins];
 		grow.decoPrefab[13] = Host.NewAsset("Deco");
+		grow.decoPrefab[13].AddComponent<SimpleRotator>();
 		gm.branchGrow = grow;
 
 		GameObject perfGo = Root("Performance", order);
