@@ -8,19 +8,15 @@ public class LanguageManager : MonoBehaviour {
 	public static LanguageManager instance;
 
 	// Error codes for Notice.ShowError.
-	public const int ERROR_NETWORK = 0;
-	public const int ERROR_NO_VIDEO = 1;
-	public const int ERROR_ALL_OWNED = 2;
-	public const int ERROR_PURCHASE = 3;
+	public const int ERROR_NO_VIDEO = 0;
+	public const int ERROR_ALL_OWNED = 1;
 
 	public string newBestText = "New Best!";
 	public string bestFormat = "Best {0}";	// {0}: the old best score
 
 	public string[] errorMsgs = {
-		"Network error. Please try again later.",
 		"No video is ready. Please try again later.",
 		"You already own every skin.",
-		"The purchase did not go through.",
 	};
 	public string unknownErrorFormat = "Something went wrong. (code {0})";
 
