@@ -1260,6 +1260,9 @@ public class GameManager : MonoBehaviour {
         vtr2.y = camDefaultHeight;//medium - 4 low - 3.6 high - 4.5
         Camera.main.transform.localPosition = vtr2;
         Camera.main.orthographicSize = camDefaultSize;
+        chaser.Reset(false);
+        WarningChaser.instance.HideWarning();
+        em.ClearEnergy();
         if (gState != GameState.START)
             InitialiseScene();
     }

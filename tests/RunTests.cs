@@ -141,13 +141,22 @@ public class RunTests
 			Assert.Equal(0, g.gm.level);
 			Assert.Equal(0, g.gm.trunkCount);
 
+			// Home mid-run ends the chase: the next run's chaser climbs from the bottom again.
 			g.Click("StartButton");
+			Player.Wait(9.5f);
 			g.Click("PauseButton");
 			g.Click("HomeButton");
 			Assert.Equal(GameState.START, g.gm.gState);
 			Assert.True(g.gm.mainPanel.activeSelf);
 			Assert.False(UIManager.instance.pausePanel.activeSelf);
 			Assert.Equal(1f, Time.timeScale);
+			Player.Wait(1f);
+			Assert.Equal(-g.gm.chaserDist, g.gm.chaser.transform.position.y);
+			Assert.False(WarningChaser.instance.transform.Find("show").gameObject.activeSelf);
+			Assert.DoesNotContain(g.gm.em.energies, e => e.activeSelf);
+			g.Click("StartButton");
+			Player.Wait(8f);
+			Assert.Equal(GameState.RUNTIME, g.gm.gState);
 			Assert.Equal(0, Debug.errorCount);
 		}
 	}
