@@ -81,17 +81,6 @@ public class Branch : MonoBehaviour
 			}
 			yield return null;
 		}
-
-		// Plans passed in the last frames that had no turn yet still spawn.
-		if (subs != null)
-		{
-			choiceIdx = bgrow.CheckSubs(subs, transform.localScale.z);
-			while (choiceIdx != -1)
-			{
-				SpawnSub(choiceIdx);
-				choiceIdx = bgrow.CheckSubs(subs, transform.localScale.z);
-			}
-		}
 	}
 
 	void SpawnSub(int idx)
@@ -118,37 +107,19 @@ public class Branch : MonoBehaviour
 	{
 		for (int i = 0; i < leaves.Count; i++)
 		{
-			if (leaves[i] == null)
-				continue;
 			leaves[i].SetActive(false);
-			leaves[i].transform.SetParent(GetLeavesPool(leaves[i]));
+			leaves[i].transform.SetParent(GameManager.instance.branchGrow.leavePoolTr);
 		}
 		leaves.Clear();
 
 		for (int i = 0; i < subBranches.Count; i++)
 		{
-			if (subBranches[i] == null)
-				continue;
 			// Deactivating stops its growth; unparent before rescaling so the scale is its own.
 			subBranches[i].gameObject.SetActive(false);
 			subBranches[i].Unparenting();
 			subBranches[i].Initialise();
 		}
 		subBranches.Clear();
-	}
-
-	Transform GetLeavesPool(GameObject leave)
-	{
-		BranchGrow bg = GameManager.instance.branchGrow;
-		if (bg.leavesPools != null)
-		{
-			for (int i = 0; i < bg.leavesPools.Length; i++)
-			{
-				if (bg.leavesPools[i].pooledObjects.Contains(leave))
-					return bg.leavesPools[i].transform;
-			}
-		}
-		return bg.leavePoolTr;
 	}
 
 	public void SetLeavesScale(float scale)

@@ -41,19 +41,11 @@ public class BranchGrow : MonoBehaviour
 	void Awake()
 	{
 		// GameManager's Awake has run, so its pool maker is ready.
-		branchPools = MakePools(branchPrefab);
-		subBranchPools = MakePools(subBranchPrefab);
-		leavesPools = MakePools(leavesPrefab);
+		branchPools = GameManager.instance.InitPools(branchPrefab, transform, poolSize);
+		subBranchPools = GameManager.instance.InitPools(subBranchPrefab, transform, poolSize);
+		leavesPools = GameManager.instance.InitPools(leavesPrefab, transform, poolSize);
 		if (recentBranchPoint == null)
 			recentBranchPoint = transform;
-	}
-
-	ObjectPool[] MakePools(GameObject[] prefabs)
-	{
-		if (prefabs == null)
-			return new ObjectPool[0];
-		ObjectPool[] pools = GameManager.instance.InitPools(prefabs, transform, poolSize);
-		return pools != null ? pools : new ObjectPool[0];
 	}
 
 	/// <summary>

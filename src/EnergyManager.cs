@@ -14,8 +14,7 @@ public class EnergyManager : MonoBehaviour
 	void Awake()
 	{
 		// Nothing to hit before the first run starts.
-		if (energies != null)
-			ClearEnergy();
+		ClearEnergy();
 	}
 
 	public void SetUpEnergy(bool wasCleanHit)

@@ -35,12 +35,9 @@ public class GPGSManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reports the achievement at idx as done (100%). An index outside the list does nothing.
+	/// Reports the achievement at idx as done (100%).
 	/// </summary>
 	void Unlock(string[] ids, int idx) {
-		if (ids == null || idx < 0 || idx >= ids.Length || string.IsNullOrEmpty (ids [idx]))
-			return;
-
 		string id = ids [idx];
 		Social.ReportProgress (id, 100.0, (bool success) => {
 			if (!success)
@@ -57,9 +54,6 @@ public class GPGSManager : MonoBehaviour {
 	}
 
 	void ReportScore(string board, int value) {
-		if (string.IsNullOrEmpty (board))
-			return;
-
 		Social.ReportScore ((long)value, board, (bool success) => {
 			if (!success)
 				Debug.LogWarning ("Score not reported: " + board);

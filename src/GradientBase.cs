@@ -36,14 +36,8 @@ public class GradientBase : MonoBehaviour {
 	}
 
 	void SetGradient(Color low, Color high) {
-		// GameManager may call in before this Awake has run.
-		if (mf == null)
-			mf = GetComponent<MeshFilter> ();
-
 		Mesh mesh = mf.mesh;
 		Vector3[] vertices = mesh.vertices;
-		if (vertices == null || vertices.Length == 0)
-			return;
 
 		// The centre is halfway between the lowest and the highest vertex.
 		float minY = vertices [0].y;

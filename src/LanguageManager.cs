@@ -18,7 +18,6 @@ public class LanguageManager : MonoBehaviour {
 		"No video is ready. Please try again later.",
 		"You already own every skin.",
 	};
-	public string unknownErrorFormat = "Something went wrong. (code {0})";
 
 	public string[] packageTexts = {
 		"Special Offer",
@@ -46,27 +45,21 @@ public class LanguageManager : MonoBehaviour {
 	}
 
 	public string GetErrorMsg(int code) {
-		if (code >= 0 && code < errorMsgs.Length)
-			return errorMsgs [code];
-		return string.Format (unknownErrorFormat, code);
+		return errorMsgs [code];
 	}
 
 	/// <summary>
 	/// 0 is the random choice and 1 the basic skin. Others take the part of the store's product id
 	/// after the last '.', first letter upper-cased, e.g. "x.candlelight" gives "Candlelight".
-	/// Collectibles and skins with no product get a plain name.
+	/// Skins with no product get a plain name.
 	/// </summary>
 	public string GetSkinName(SkinType type, int idx) {
-		if (type == SkinType.COLLECTIBLE)
-			return string.Format ("Collectible {0}", idx);
 		if (idx == 0)
 			return "Random";
 		if (idx == 1)
 			return "Basic";
 
 		Purchaser purchaser = (GameManager.instance != null) ? GameManager.instance.purchase : null;
-		if (purchaser == null)
-			purchaser = FindObjectOfType<Purchaser> ();
 
 		string pdID = (purchaser != null) ? purchaser.GetProductID (type, idx) : null;
 		if (string.IsNullOrEmpty (pdID))
@@ -82,9 +75,7 @@ public class LanguageManager : MonoBehaviour {
 	/// 0 title, 1 package name, 2 description, 3 the purchased text.
 	/// </summary>
 	public string packageADText(int i) {
-		if (i >= 0 && i < packageTexts.Length)
-			return packageTexts [i];
-		return string.Empty;
+		return packageTexts [i];
 	}
 
 	public string GetCollectibleHintTitle(bool isTitle) {

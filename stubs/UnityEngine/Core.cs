@@ -46,11 +46,6 @@ namespace UnityEngine
 			return !(a == b);
 		}
 
-		public static implicit operator bool(Object o)
-		{
-			return !IsNull(o);
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().Name + ")";
@@ -64,11 +59,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Scene.Clone(original, null, false, Tuple.Create(position, rotation));
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Scene.Clone(original, parent, true, null);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
@@ -122,7 +112,6 @@ namespace UnityEngine
 		Transform tr;
 
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject(string name)
 		{
@@ -185,14 +174,6 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));
-		}
-
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components)
-				if (type.IsInstanceOfType(c) && !c.destroyed)
-					return c;
-			return null;
 		}
 
 		public T GetComponent<T>()
@@ -258,12 +239,6 @@ namespace UnityEngine
 			set { if (go != null) go.name = value; else base.name = value; }
 		}
 
-		public string tag
-		{
-			get { return go.tag; }
-			set { go.tag = value; }
-		}
-
 		public bool CompareTag(string t)
 		{
 			return go.CompareTag(t);
@@ -274,11 +249,6 @@ namespace UnityEngine
 			return go.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return go.GetComponent(type);
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return go.GetComponentInChildren<T>();
@@ -287,11 +257,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return go.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName, object value = null)
-		{
-			go.SendMessage(methodName, value);
 		}
 
 		internal virtual bool isEnabled { get { return true; } }
@@ -332,11 +297,6 @@ namespace UnityEngine
 		public void CancelInvoke()
 		{
 			Scene.invokes.RemoveAll(i => i.owner == (object)this);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Scene.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
 		}
 
 		public bool IsInvoking(string methodName)
@@ -383,16 +343,6 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 
-	public class WaitForSeconds : YieldInstruction
-	{
-		internal float seconds;
-
-		public WaitForSeconds(float seconds)
-		{
-			this.seconds = seconds;
-		}
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -409,7 +359,6 @@ namespace UnityEngine
 		Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		object wait;
 		int resumeFrame;
-		float resumeTime;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -426,8 +375,6 @@ namespace UnityEngine
 					return !((CustomYieldInstruction)wait).keepWaiting;
 				if (wait is Coroutine)
 					return ((Coroutine)wait).done;
-				if (wait is WaitForSeconds)
-					return Time.time >= resumeTime;
 				return Time.frameCount >= resumeFrame;
 			}
 		}
@@ -467,15 +414,13 @@ namespace UnityEngine
 					continue;
 				}
 				wait = cur;
-				if (cur is WaitForSeconds)
-					resumeTime = Time.time + ((WaitForSeconds)cur).seconds;
 				resumeFrame = Time.frameCount + 1;
 				return;
 			}
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentTr;
 		internal List<Transform> children = new List<Transform>();
@@ -592,11 +537,6 @@ namespace UnityEngine
 			return cur;
 		}
 
-		public IEnumerator GetEnumerator()
-		{
-			return new List<Transform>(children).GetEnumerator();
-		}
-
 		// Hands pose and hierarchy to the component that replaces this one (a RectTransform).
 		internal void MoveTo(Transform nt)
 		{
@@ -638,14 +578,13 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float fixedDeltaTime = 0.02f;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
-	public enum KeyCode { None, Escape }
+	public enum KeyCode { Escape }
 
 	public struct Touch
 	{
@@ -734,7 +673,6 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.unscaledDeltaTime = unscaledDelta;
 			Time.deltaTime = unscaledDelta * Time.timeScale;
-			Time.unscaledTime += unscaledDelta;
 			Time.time += Time.deltaTime;
 			Scene.RunFrame();
 			Input.EndFrame();
@@ -776,7 +714,7 @@ namespace UnityEngine
 			Resources.Clear();
 			Input.EndFrame();
 			Time.timeScale = 1f;
-			Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0f;
+			Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0f;
 			Time.frameCount = 0;
 			Application.quitRequested = false;
 		}
@@ -1145,7 +1083,6 @@ namespace UnityEngine
 				GameObject g = new GameObject(s.name);
 				g.asset = true;
 				g.tag = s.tag;
-				g.layer = s.layer;
 				g.self = s.self;
 				map[s] = g;
 				foreach (Component c in s.components)

@@ -213,54 +213,6 @@ namespace UnityEngine
 			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
-		// The rotation whose forward is `forward` and whose up is as close to world up as it can be.
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			Vector3 f = forward.normalized;
-			if (f.sqrMagnitude == 0f)
-				return identity;
-			Vector3 r = Vector3.Cross(Vector3.up, f).normalized;
-			if (r.sqrMagnitude == 0f)
-			{
-				// Up is parallel to forward: pick any side axis.
-				r = Vector3.Cross(MathF.Abs(f.x) < 0.9f ? Vector3.right : Vector3.up, f).normalized;
-				r = Vector3.Cross(Vector3.Cross(f, r), f).normalized;
-			}
-			Vector3 u = Vector3.Cross(f, r);
-			return FromBasis(r, u, f);
-		}
-
-		// Quaternion of the rotation matrix whose columns are the given axes.
-		static Quaternion FromBasis(Vector3 c0, Vector3 c1, Vector3 c2)
-		{
-			float m00 = c0.x, m10 = c0.y, m20 = c0.z;
-			float m01 = c1.x, m11 = c1.y, m21 = c1.z;
-			float m02 = c2.x, m12 = c2.y, m22 = c2.z;
-			float trace = m00 + m11 + m22;
-			Quaternion q;
-			if (trace > 0f)
-			{
-				float s = MathF.Sqrt(trace + 1f) * 2f;
-				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-			}
-			else if (m00 > m11 && m00 > m22)
-			{
-				float s = MathF.Sqrt(1f + m00 - m11 - m22) * 2f;
-				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-			}
-			else if (m11 > m22)
-			{
-				float s = MathF.Sqrt(1f + m11 - m00 - m22) * 2f;
-				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-			}
-			else
-			{
-				float s = MathF.Sqrt(1f + m22 - m00 - m11) * 2f;
-				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-			}
-			return Normalize(q);
-		}
-
 		// a * b applies b first, then a.
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
