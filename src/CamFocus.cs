@@ -127,14 +127,14 @@ public class CamFocus : MonoBehaviour {
 		}
 
 		private void InstantCamSizeChange(float targetSize, float targetHeight) {
-			// The ratio is taken against the size before the change: going from 8 to 5 gives
-			// 0.625, so the confetti box becomes 6.25 wide.
-			float sizeRatio = targetSize / thisCam.orthographicSize;
+			// Zooming in always returns to the default size, where the particles take their
+			// default widths again (the confetti box 10 wide).
+			float sizeRatio = 1f;
 
 
 			if (confetti.activeSelf) {
 				heightVtr = confetti.transform.localPosition;
-				heightVtr.y = thisCam.orthographicSize;
+				heightVtr.y = targetSize;
 				confetti.transform.localPosition = heightVtr;
 				ParticleSystem ps = confetti.GetComponent<ParticleSystem> ();
 				var sh = ps.shape;
@@ -143,7 +143,7 @@ public class CamFocus : MonoBehaviour {
 
 			if (bgM.instance != null) {
 				heightVtr = bgM.instance.transform.localPosition;
-				heightVtr.y = thisCam.orthographicSize;
+				heightVtr.y = targetSize;
 				bgM.instance.transform.localPosition = heightVtr;
 				ParticleSystem ps = bgM.instance.GetComponent<ParticleSystem> ();
 				var sh = ps.shape;

@@ -109,7 +109,7 @@ public class CollectibleManager : MonoBehaviour
             {
                 cCllcPrefab.transform.SetParent(Camera.main.transform);
             }
-            else if (cCllct.cType == 0) //150501
+            else if (cCllct.cType == CollectibleType.TRUNK_VERTICAL) //150501
             {
                 cCllcPrefab.transform.SetParent(gm.trunkRoot);
                 cCllcPrefab.transform.localPosition = t.localPosition;

@@ -150,10 +150,10 @@ public class EndingTrunkSizer : MonoBehaviour {
             }
         }
 
-        // tDist is a raw part length and is not normalised like thisT; with row 0 at refHeight 0.5
-        // the second part is chosen, tDist is 0.9, and the ratio is (0.9-0.5)/0.8 = 0.5, which
-        // gives 1.15.
-        float inverseRatio = ((tDist - refHeight) / thisPartDist);
+        // The height is scaled back to raw part lengths; with row 0 at refHeight 0.5 the second
+        // part is chosen, tDist is 0.9, and the ratio is (0.9-0.45)/0.8 = 0.5625, which gives
+        // about 1.106.
+        float inverseRatio = ((tDist - refHeight * thisSkinTotalDistSum) / thisPartDist);
         float targetStartScale = jaggedArray_TrunkScale[thisTGroup][lastScalePartIdx].startScale;
         float targetEndScale = jaggedArray_TrunkScale[thisTGroup][lastScalePartIdx].endScale;
 

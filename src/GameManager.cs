@@ -1243,15 +1243,16 @@ public class GameManager : MonoBehaviour {
         vtr2.y = camDefaultHeight;  //medium - 4 low - 3.6 high - 4.5
         Camera.main.transform.localPosition = vtr2;
         Camera.main.orthographicSize = camDefaultSize;
-        InitialiseScene();
         
 
-        // A free-trial skin reverts to the default trunk skin once the trial is no longer ongoing.
+        // A free-trial skin reverts to the default trunk skin once the trial is no longer ongoing,
+        // before the scene is built with the skin.
         if(isInFreeTrySkin && !UIManager.instance.CheckFreeSkinOngoing())
         {
             isInFreeTrySkin = false;
             selectTrunkSkin = 1;
         }
+        InitialiseScene();
     }
 
     public void ToMainMenu()

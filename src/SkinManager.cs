@@ -475,7 +475,7 @@ public class SkinManager : MonoBehaviour {
 	{
 		// trunk
 		if (gm.trunkCollect.Count != trunkSkinToggle.Length) {
-			int len = gm.trunkCollect.Count - trunkSkinToggle.Length;
+			int len = trunkSkinToggle.Length - gm.trunkCollect.Count;
 			if (len > 0) {
 				for(int i = 0; i < len; i++) {
 					gm.trunkCollect.Add (false);
@@ -484,7 +484,7 @@ public class SkinManager : MonoBehaviour {
 		}
 		// bud
 		if (gm.budCollect.Count != budSkinToggle.Length) {
-			int len = gm.budCollect.Count - budSkinToggle.Length;
+			int len = budSkinToggle.Length - gm.budCollect.Count;
 			if (len > 0) {
 				for(int i = 0; i < len; i++) {
 					gm.budCollect.Add (false);

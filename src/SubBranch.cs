@@ -80,6 +80,11 @@ public class SubBranch : MonoBehaviour
         {
             subs = bgrow.GetSubs(sBB._dist);
         }
+        else
+        {
+            // A pooled branch drops the plans of its earlier use.
+            subs = null;
+        }
 
         // Thickness falls off as 1/depth, so deeper branches are thinner; z starts small and grows
         // as length.

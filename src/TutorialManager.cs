@@ -304,6 +304,8 @@ public class TutorialManager : MonoBehaviour {
 		gm.isTutorial = false;
 		// This key marks the tutorial as finished across sessions.
 		PlayerPrefs.SetInt ("tuto2017feb", 1);
+		// A skip while time is held at a hit or a message lets the game run again.
+		Time.timeScale = 1;
 
 		tutoPanel.SetActive (false);
 		// Removes only this component; the static instance still refers to it.

@@ -124,6 +124,9 @@ public class RunTests
 			Assert.True(g.gm.bestScorePanel.activeSelf);
 			Assert.Contains("\"bestScore\":2", File.ReadAllText(Path.Combine(g.dir, "playerInfo.dat")));
 			Assert.Equal(2, GooglePlayGames.PlayGamesPlatform.Instance.scores["leaderboard_score"][^1]);
+			// The default skin's profile (parts 0.1 and 0.8) is normalised: half-way up lies 7/16
+			// into the second part, from 0.8 to 1.5.
+			Assert.Equal(1.10625f, g.gm.trunkSizer.GetTrunkScaleFactor(1, 1, 2), 4);
 			Assert.Equal(0, Debug.errorCount);
 		}
 	}
@@ -397,7 +400,11 @@ public class RunTests
 			g.Click("StartButton");
 			TutorialTap();
 			Assert.Equal("1/5", UIManager.instance.transform.Find("TutoPanel/Seq1/count").GetComponent<UnityEngine.UI.Text>().text);
+			// Skipped while time is held at the next hit: time runs again.
+			for (int i = 0; i < 600 && Time.timeScale != 0; i++)
+				Player.Step();
 			g.Click("TutoPanel/CloseButton");
+			Assert.Equal(1f, Time.timeScale);
 			Assert.True(TutorialManager.instance == null);
 			Assert.False(g.gm.isTutorial);
 			Assert.Equal(1, PlayerPrefs.GetInt("tuto2017feb"));

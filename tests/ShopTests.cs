@@ -175,6 +175,16 @@ public class ShopTests
 			Assert.True(idx >= 0);
 			Assert.True(UIManager.instance.collectiblePanel.activeSelf);
 			Assert.Equal(g.gm.cllcm.collectibles[idx].cllcName, UIManager.instance.collectibleNameText.text);
+			// A trunk collectible sits on the trunk root, a level below the one it was rolled at.
+			Collectible onTrunk = null;
+			for (int i = 0; i < 20 && onTrunk == null; i++)
+			{
+				g.gm.level = 24;
+				g.TapAtHit();
+				onTrunk = Array.Find(UnityEngine.Object.FindObjectsOfType<Collectible>(), c => c.cType == CollectibleType.TRUNK_VERTICAL);
+			}
+			Assert.Same(g.gm.trunkRoot, onTrunk.transform.parent);
+			Assert.Equal(23f, onTrunk.transform.localPosition.y);
 			Assert.Equal(0, Debug.errorCount);
 		}
 	}
