@@ -95,8 +95,8 @@ public class EndingTrunkSizer : MonoBehaviour {
     {
         currentSelectedTrunkSkinIdx = skinIdx;
         int thisTGroup;
-        bool springIsExist = TrunkScale.TryGetValue(skinIdx, out thisTGroup);
-        if (!springIsExist)
+        bool hasScaleGroup = TrunkScale.TryGetValue(skinIdx, out thisTGroup);
+        if (!hasScaleGroup)
         {
             thisTGroup = 0;
         }
@@ -125,8 +125,8 @@ public class EndingTrunkSizer : MonoBehaviour {
         // Zero spawnedTrunkLength gives a NaN or infinite height here.
         float refHeight = ((float)thisTrunkIdx / (float)spawnedTrunkLength);
         int thisTGroup;
-        bool trunk = TrunkScale.TryGetValue(selectTrunkSkin, out thisTGroup);
-        if (!trunk)
+        bool hasScaleGroup = TrunkScale.TryGetValue(selectTrunkSkin, out thisTGroup);
+        if (!hasScaleGroup)
         {
             thisTGroup = 0;
         }

@@ -33,7 +33,7 @@ public class SkinManager : MonoBehaviour {
 	public int duplicateReward = 10;
 	private int ridx;
 	private int collectCount;
-	private bool testBool;
+	private bool isOwned;
 	private int tempTrunkSkinIdx;
 	private int hiddenSkinTouch_candle, hiddenSkinTouch_ribbon;
 
@@ -334,19 +334,19 @@ public class SkinManager : MonoBehaviour {
 		for (int i = 2; i < collectCount; i ++) {		// 기본스킨을 제외하고 검사
 			switch (skinT) {
 			case SkinType.TRUNK:
-				testBool = gm.trunkCollect[i];
+				isOwned = gm.trunkCollect[i];
 				if(i==24 || i==25) {
-					testBool = true;
+					isOwned = true;
 				}
 				break;
 			case SkinType.BUD:
-				testBool = gm.budCollect[i];
+				isOwned = gm.budCollect[i];
 				break;
 			case SkinType.BOBBLE:
-				testBool = gm.bobbleCollect[i];
+				isOwned = gm.bobbleCollect[i];
 				break;
 			}
-			if (!testBool){ 
+			if (!isOwned){ 
 				result = true;
 				break;
 			}
@@ -362,20 +362,20 @@ public class SkinManager : MonoBehaviour {
 	{
 		for(int i=0; i<gm.trunkCollect.Count; i++)
 		{
-			testBool = gm.trunkCollect[i];
+			isOwned = gm.trunkCollect[i];
 
 			if(i==24 || i==25) {
-				testBool = true;
+				isOwned = true;
 			}
 
-			if (!testBool){ 
+			if (!isOwned){ 
 				return true;
 			}
 		}
 		for(int i=0; i<gm.budCollect.Count; i++)
 		{
-			testBool = gm.budCollect[i];
-			if (!testBool){ 
+			isOwned = gm.budCollect[i];
+			if (!isOwned){ 
 				return true;
 			}
 		}
@@ -391,14 +391,14 @@ public class SkinManager : MonoBehaviour {
 		bool tOn = true;
 		int counter = 0;
 		int tLen = 0;
-		bool resultt = false;
+		bool owned = false;
 		switch (skinT) {
 		case SkinType.TRUNK:
 			tLen = trunkSkinLckScrn.Length;
 			for(int i = 0; i < tLen; i++) {
-				resultt = gm.trunkCollect[i] == tOn ? true : false;
-				trunkSkinLckScrn [i].SetActive (!resultt);
-				if (resultt) {
+				owned = gm.trunkCollect[i] == tOn ? true : false;
+				trunkSkinLckScrn [i].SetActive (!owned);
+				if (owned) {
 					counter++;
 				}
 			}
@@ -418,9 +418,9 @@ public class SkinManager : MonoBehaviour {
 		case SkinType.BUD:
 			tLen = budSkinLckScrn.Length;
 			for(int i = 0; i < tLen; i++) {
-				resultt = gm.budCollect[i] == tOn ? true : false;
-				budSkinLckScrn [i].SetActive(!resultt);
-				if (resultt) {
+				owned = gm.budCollect[i] == tOn ? true : false;
+				budSkinLckScrn [i].SetActive(!owned);
+				if (owned) {
 					counter++;
 				}
 			}
@@ -437,9 +437,9 @@ public class SkinManager : MonoBehaviour {
 		case SkinType.BOBBLE:
 			tLen = bobbleSkinLckScrn.Length;
 			for(int i = 0; i < tLen; i++) {
-				resultt = gm.bobbleCollect[i] == tOn ? true : false;
-				bobbleSkinLckScrn [i].SetActive(!resultt);
-				if (resultt) {
+				owned = gm.bobbleCollect[i] == tOn ? true : false;
+				bobbleSkinLckScrn [i].SetActive(!owned);
+				if (owned) {
 					counter++;
 				}
 			}
@@ -456,9 +456,9 @@ public class SkinManager : MonoBehaviour {
 		case SkinType.COLLECTIBLE:
 			tLen = collectibleLckScrn.Length;
 			for(int i = 0; i < tLen; i++) {
-				resultt = gm.collCollect[i] == tOn ? true : false;
-				collectibleLckScrn [i].SetActive(!resultt);
-				if (resultt) {
+				owned = gm.collCollect[i] == tOn ? true : false;
+				collectibleLckScrn [i].SetActive(!owned);
+				if (owned) {
 					counter++;
 				}
 			}

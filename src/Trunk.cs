@@ -150,14 +150,14 @@ public class Trunk : MonoBehaviour
         // the scale without the cap.
         if (gameLevel > 25)
         {
-            float mulhalFScale = calculatedScale;
+            float trunkWidthScale = calculatedScale;
             if (calculatedScale > 1.5f)
             {
-                mulhalFScale = 1.5f;
+                trunkWidthScale = 1.5f;
             }
             vtr = Vector3.one;
-            vtr.x = mulhalFScale;
-            vtr.z = mulhalFScale;
+            vtr.x = trunkWidthScale;
+            vtr.z = trunkWidthScale;
             trunkScaleBase.localScale = vtr;
         }
 
