@@ -219,7 +219,7 @@ public class CamFocus : MonoBehaviour {
 
 			vtr.y = mapSize;
 			vtr.x = mapSize * thisCam.aspect;
-			backGround.transform.localScale = vtr;
+			backGround.localScale = vtr;
 		}
 
 

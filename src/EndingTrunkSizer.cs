@@ -123,7 +123,7 @@ public class EndingTrunkSizer : MonoBehaviour {
         }
 
         // Zero spawnedTrunkLength gives a NaN or infinite height here.
-        float refHeight = ((float)thisTrunkIdx / (float)spawnedTrunkLength);
+        float refHeight = ((float)thisTrunkIdx / spawnedTrunkLength);
         int thisTGroup;
         bool hasScaleGroup = TrunkScale.TryGetValue(selectTrunkSkin, out thisTGroup);
         if (!hasScaleGroup)

@@ -1395,14 +1395,14 @@ public class GameManager : MonoBehaviour {
 
     public IEnumerator SmoothMovement(Transform move, Vector3 end)
     {
-        float sqrRemainingDistance = (move.transform.position - end).sqrMagnitude;
+        float sqrRemainingDistance = (move.position - end).sqrMagnitude;
         // Moves at inverseMoveTime units per second until the remaining distance is effectively
         // zero, one step per frame.
         while (sqrRemainingDistance > float.Epsilon)
         {
-            Vector3 newPostion = Vector3.MoveTowards(move.transform.position, end, inverseMoveTime * Time.deltaTime);
-            move.transform.position = newPostion;
-            sqrRemainingDistance = (move.transform.position - end).sqrMagnitude;
+            Vector3 newPostion = Vector3.MoveTowards(move.position, end, inverseMoveTime * Time.deltaTime);
+            move.position = newPostion;
+            sqrRemainingDistance = (move.position - end).sqrMagnitude;
             yield return null;
         }
     }

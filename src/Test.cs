@@ -12,8 +12,7 @@ public class Test : MonoBehaviour {
 		yield return w;
 
 		if (w.error == null) {
-			string tt = w.text;
-			Debug.LogWarning (tt);
+			Debug.LogWarning (w.text);
 		} else {
 			Debug.Log ("Internet No");
 		}

@@ -31,8 +31,8 @@ public class Trunk : MonoBehaviour
         lodmf = transform.Find("TrunkModel/lodMesh").GetComponent<MeshFilter>();
         anim = GetComponent<Animator>();
         orgScale = transform.localScale;
-        trunkScaleBase = transform.Find("TrunkModel").transform;
-        branchScaleBase = transform.Find("ScaleBase").transform;
+        trunkScaleBase = transform.Find("TrunkModel");
+        branchScaleBase = transform.Find("ScaleBase");
     }
 
     void OnEnable()
